@@ -44,9 +44,9 @@ public class EventManager : MonoBehaviour
 
         if(actionEvents.TryGetValue(name, out action))
         {
-            // Delegates are immutable, so this combines into a local copy only; the stored event
-            // keeps its old listeners unless the result is written back.
+            // Delegates are immutable, so the combined copy is written back into the table.
             action += listener;
+            actionEvents[name] = action;
         }
     }
 
@@ -57,6 +57,7 @@ public class EventManager : MonoBehaviour
         if(customEvents.TryGetValue(name, out action))
         {
             action += listener;
+            customEvents[name] = action;
         }
     }
 
@@ -66,8 +67,9 @@ public class EventManager : MonoBehaviour
 
         if(actionEvents.TryGetValue(name, out action))
         {
-            // Like AddListener, the change stays on the local copy.
+            // Like AddListener, the changed copy is written back.
             action -= listener;
+            actionEvents[name] = action;
         }
     }
 
@@ -78,6 +80,7 @@ public class EventManager : MonoBehaviour
         if(customEvents.TryGetValue(name, out action))
         {
             action -= listener;
+            customEvents[name] = action;
         }
     }
 

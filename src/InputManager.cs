@@ -61,7 +61,7 @@ public class InputManager : MonoBehaviour
         foreach (ButtonUI button in usedButtons)
         {
             Touch touch = new Touch();
-            if (Utilities.GetTouchByID(usedButtons.IndexOf(button), ref touch))
+            if (Utilities.GetTouchByID(button.touchID, ref touch))
             {
                 float distance = Vector2.Distance(touch.position, button.transform.position);
                 float endRadius = button.GetEndRadius();

@@ -14,8 +14,12 @@ public class Platform : MonoBehaviour
     void Start()
     {
         rb = GetComponent<Rigidbody2D>();
-        // The home position is taken at Start, so Reset returns here, not to where the platform
-        // was spawned later.
+    }
+
+    void OnEnable()
+    {
+        // The home position is taken on every enable, so a pooled platform moved to a new spot
+        // before SetActive(true) returns there.
         originalPosition = transform.position;
     }
 

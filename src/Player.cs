@@ -91,9 +91,7 @@ public class Player : Creature {
             rb.gravityScale = originalGravityScale;
 
         //Invincibility timer
-        invinTimer -= Time.deltaTime;
-        // invinTimer keeps decreasing past zero, so a later invinTimer += 2 can leave the player
-        // still vulnerable.
+        invinTimer = Mathf.Max(invinTimer - Time.deltaTime, 0);
         invincible = invinTimer > 0;
 
         //Surface angle

@@ -242,7 +242,14 @@ public class ShopUI : PopupUI {
     }
 
     public void TryBuyItemCash (ShopItem item) {
-
+        // Asks the store for the item's android product; only a paid answer grants it
+        StoreIDManifest storeIDs = Resources.Load<StoreIDManifest>("Manifests/Shop/StoreIDManifest");
+        string productId = storeIDs.GetIDs(item.GetName())[0];
+        Purchasing.Store.Purchase(productId, (id, paid) => {
+            if(paid) {
+                AddItem(item.GetName());
+            }
+        });
     }
 
     public void AddItem (string name) {
