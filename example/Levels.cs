@@ -2,8 +2,8 @@
 // (GameManager.playerStart) on flat ground whose top is y = 0 and walks right; every level can be
 // finished by holding `right` alone. Pieces are scaled from their 1-unit prefabs ("sx"/"sy") and
 // keep their prefab sprite size ("sr_w"/"sr_h"). Enemies and collectibles spawn when the player is
-// 8 to 12 units before them (SpawnManager trigger box); SpawnManager.ResetAll(x) on a (re)start spends
-// those whose box lies behind x, so the first ones sit 9 units from the start.
+// less than 16 units before them (SpawnManager trigger box); SpawnManager.ResetAll(x) on a (re)start
+// spends those behind x.
 //
 // level 1 (beach):  apples at 9, 11, 13; checkpoint 15; spring at 20 launches over a spike pit
 //                   (20.5..24.5; a jump before the spring falls into it) with a squid bouncing inside;
