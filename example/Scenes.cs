@@ -93,6 +93,8 @@ public static class Scenes
         s.gameObject.name = "settings_popup";
         s.effectButton = Btn("effects", s.transform, 560, 360, 120, 120);
         s.musicButton = Btn("music", s.transform, 720, 360, 120, 120);
+        // SettingsUI sets their sprites itself.
+        s.effectButton.manualSprite = s.musicButton.manualSprite = true;
         s.effectOff = Spr(120, 120);
         s.musicOff = Spr(120, 120);
         return s;
