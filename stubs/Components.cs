@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public float orthographicSize = 5f;
         public float aspect = 16f / 9f;
-        public bool orthographic = true;
 
         // The first active camera tagged MainCamera.
         public static Camera main
@@ -35,7 +34,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Vector2 size = Vector2.one;
-        public Color color = Color.white;
     }
 
     public class AudioClip : Object

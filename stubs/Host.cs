@@ -365,27 +365,20 @@ namespace UnityEngine
     {
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static int frameCount { get; private set; }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
-            frameCount = 0;
+            deltaTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
         }
 
         internal static void Advance()
         {
-            frameCount++;
             unscaledDeltaTime = 0.02f;
             deltaTime = 0.02f * timeScale;
-            unscaledTime += unscaledDeltaTime;
-            time += deltaTime;
         }
     }
 
@@ -509,8 +502,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.Error.WriteLine(message);
     }
 }
 

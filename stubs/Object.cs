@@ -37,14 +37,6 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original) => Cloner.Clone(original, null, false);
         public static GameObject Instantiate(GameObject original, Transform parent) => Cloner.Clone(original, parent, true);
 
-        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
-        {
-            GameObject go = Cloner.Clone(original, null, false);
-            go.transform.position = position;
-            go.transform.rotation = rotation;
-            return go;
-        }
-
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -178,15 +170,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            foreach (Component c in components)
-                if (!c.destroyed && c is T t)
-                    list.Add(t);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -222,15 +205,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        // Finds an active scene object by name.
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Host.ActiveObjects())
-                if (go.name == name)
-                    return go;
-            return null;
-        }
-
         // Calls a message on this object's scripts, as animation events and physics do.
         internal void SendMessageInternal(string method, object arg)
         {
@@ -261,8 +235,6 @@ namespace UnityEngine
 
         public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
@@ -284,8 +256,6 @@ namespace UnityEngine
                     Host.Refresh(go);
             }
         }
-
-        public bool isActiveAndEnabled => enabledFlag && go != null && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -304,8 +274,6 @@ namespace UnityEngine
             co.Step(Host.frame);
             return co;
         }
-
-        public void StopAllCoroutines() => coroutines.Clear();
     }
 
     public sealed class Coroutine

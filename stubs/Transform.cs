@@ -1,11 +1,10 @@
 // Stand-in for Unity's Transform and RectTransform (UnityEngine): a parent/child hierarchy with
 // local position, rotation and scale; UI rects are centred on their position.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal List<Transform> children = new List<Transform>();
@@ -61,23 +60,10 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
@@ -91,15 +77,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
-        public Transform Find(string childName)
-        {
-            foreach (Transform c in children)
-                if (c.name == childName)
-                    return c;
-            return null;
-        }
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
     public class RectTransform : Transform
