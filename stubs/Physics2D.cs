@@ -1,7 +1,8 @@
 // Stand-in for Unity's 2D physics (Physics2D / Box2D): plain axis-aligned boxes, no rotation, no
-// friction or bounce. Bodies move by their velocity (plus gravity when not kinematic) each physics
-// step; overlapping solid boxes are pushed apart along the shallower axis; triggers and collisions
-// are reported to the game by message (OnTriggerEnter2D, OnCollisionEnter2D, OnCollisionStay2D).
+// bounce, Unity's default friction on what a body stands on. Bodies move by their velocity (plus
+// gravity when not kinematic) each physics step; overlapping solid boxes are pushed apart along the
+// shallower axis; triggers and collisions are reported to the game by message (OnTriggerEnter2D,
+// OnCollisionEnter2D, OnCollisionStay2D).
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
