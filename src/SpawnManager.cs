@@ -122,44 +122,37 @@ public class SpawnManager : MonoBehaviour
 
     Creature SpawnEnemy(string type, Vector2 position)
     {
-        for (int i = 0; i < enemyPool.Count; i++)
-        {
-            if (enemyPool[i].type == type)
-            {
-                // The position is set before enabling, as OnEnable reads it.
-                Creature enemy = enemyPool[i];
-                enemy.transform.position = position;
-                enemy.gameObject.SetActive(true);
-                enemyPool.Remove(enemy);
-                enemies.Add(enemy);
-                return enemy;
-            }
-        }
-
-        // If we had not found any enemy in pool, try to create one.
-        if (CreateEnemy(type))
-            return SpawnEnemy(type, position);
-
-        return null;
+        return Spawn(enemyPool, enemies, enemyTypes, (enemy) => enemy.type, type, position);
     }
 
     public Collectible SpawnCollectible(string type, Vector2 position)
     {
-        for (int i = 0; i < collectiblePool.Count; i++)
+        return Spawn(collectiblePool, collectibles, collectibleTypes, (collectible) => collectible.type, type, position);
+    }
+
+    /// <summary>
+    /// Take a pooled object of a type to the position, making one more from the manifest if the
+    /// pool has none.
+    /// </summary>
+    T Spawn<T>(List<T> pool, List<T> active, ObjectManifest manifest, System.Func<T, string> typeOf, string type, Vector2 position) where T : Component
+    {
+        for (int i = 0; i < pool.Count; i++)
         {
-            if (collectiblePool[i].type == type)
+            if (typeOf(pool[i]) == type)
             {
-                Collectible collectible = collectiblePool[i];
-                collectible.transform.position = position;
-                collectible.gameObject.SetActive(true);
-                collectiblePool.Remove(collectible);
-                collectibles.Add(collectible);
-                return collectible;
+                // The position is set before enabling, as OnEnable reads it.
+                T obj = pool[i];
+                obj.transform.position = position;
+                obj.gameObject.SetActive(true);
+                pool.Remove(obj);
+                active.Add(obj);
+                return obj;
             }
         }
 
-        if (CreateCollectible(type))
-            return SpawnCollectible(type, position);
+        // If we had not found any object in pool, try to create one.
+        if (Create(pool, manifest, typeOf, type))
+            return Spawn(pool, active, manifest, typeOf, type, position);
 
         return null;
     }
@@ -179,47 +172,30 @@ public class SpawnManager : MonoBehaviour
     /// </summary>
     public void DespawnAll()
     {
-        foreach (Creature enemy in enemies)
-        {
-            enemy.gameObject.SetActive(false);
-            enemyPool.Add(enemy);
-        }
-        enemies.Clear();
-
-        foreach (Collectible collectible in collectibles)
-        {
-            collectible.gameObject.SetActive(false);
-            collectiblePool.Add(collectible);
-        }
-        collectibles.Clear();
+        ReturnAll(enemyPool, enemies);
+        ReturnAll(collectiblePool, collectibles);
     }
 
-    bool CreateEnemy(string type)
+    void ReturnAll<T>(List<T> pool, List<T> active) where T : Component
     {
-        for (int i = 0; i < enemyTypes.objects.Count; i++)
+        foreach (T obj in active)
         {
-            Creature enemy = enemyTypes.objects[i].GetComponent<Creature>();
-            if (enemy != null && enemy.type == type)
-            {
-                GameObject obj = Instantiate(enemyTypes.objects[i], transform);
-                obj.SetActive(false);
-                enemyPool.Add(obj.GetComponent<Creature>());
-                return true;
-            }
+            obj.gameObject.SetActive(false);
+            pool.Add(obj);
         }
-        return false;
+        active.Clear();
     }
 
-    bool CreateCollectible(string type)
+    bool Create<T>(List<T> pool, ObjectManifest manifest, System.Func<T, string> typeOf, string type) where T : Component
     {
-        for (int i = 0; i < collectibleTypes.objects.Count; i++)
+        for (int i = 0; i < manifest.objects.Count; i++)
         {
-            Collectible collectible = collectibleTypes.objects[i].GetComponent<Collectible>();
-            if (collectible != null && collectible.type == type)
+            T prefab = manifest.objects[i].GetComponent<T>();
+            if (prefab != null && typeOf(prefab) == type)
             {
-                GameObject obj = Instantiate(collectibleTypes.objects[i], transform);
+                GameObject obj = Instantiate(manifest.objects[i], transform);
                 obj.SetActive(false);
-                collectiblePool.Add(obj.GetComponent<Collectible>());
+                pool.Add(obj.GetComponent<T>());
                 return true;
             }
         }
