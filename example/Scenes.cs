@@ -181,8 +181,8 @@ public static class Scenes
         shop.prevButton = Btn("prev", items, 140, 320, 60, 120);
         shop.nextButton = Btn("next", items, 1140, 320, 60, 120);
         shop.coinSpawnZone = UI("zone", coins, 640, 320, 300, 150);
-        shop.coinIcon = Pop("coin_pop", coins, 640, 440, 80, 80);
         shop.coinButton = Btn("watch", coins, 640, 300, 200, 80);
+        shop.coinIcon = Pop("coin_pop", shop.coinButton.transform, 640, 300, 80, 80);
         shop.timeText = Txt("time", coins, 640, 220, "", 200, 40);
 
         shop.tabButtons = new List<ButtonUI> { Btn("tab_player", s, 300, 555, 140, 60), Btn("tab_skateboard", s, 460, 555, 140, 60) };

@@ -395,6 +395,12 @@ public class Jobs : GameTest
         Assert.DoesNotContain(" watch ", Buttons);
         Assert.Equal(100, Saved().GetCoins());
         Assert.False(Saved().GetRewardStatus());
+        // Opened again during the wait, the coin tab still shows the countdown.
+        Game.Tap("overlay");
+        OpenShop();
+        Game.Tap("coin_tab");
+        Assert.True(Until(() => Shown("time")));
+        Assert.DoesNotContain(" watch ", Buttons);
     }
 
     [Fact]
