@@ -54,11 +54,18 @@ public class AdManager : MonoBehaviour
     }
     void Start()
     {
-        // The Android IDs are used on every platform here; the iOS fields are not read.
+        // iOS builds use the iOS IDs; every other platform uses the Android ones.
+#if UNITY_IOS
+        appID = iosAppID;
+        bannerID = iosBannerID;
+        interID = iosInterID;
+        videoID = iosVideoID;
+#else
         appID = andAppID;
         bannerID = andBannerID;
         interID = andInterID;
         videoID = andVideoID;
+#endif
 
         MobileAds.Initialize(appID);
 
@@ -71,6 +78,21 @@ public class AdManager : MonoBehaviour
         videoAd.OnAdClosed += AdClosed;
 
         RequestVideo();
+    }
+
+    void Update()
+    {
+        // Counts down to the retry of a failed video load, on unscaled time so a paused level
+        // still retries.
+        if(videoRequested)
+        {
+            videoTimer += Time.unscaledDeltaTime;
+            if(videoTimer >= requestTimeout)
+            {
+                videoRequested = false;
+                RequestVideo();
+            }
+        }
     }
 
     public void ShowBanner()
@@ -89,6 +111,8 @@ public class AdManager : MonoBehaviour
     {
         if(bannerAd != null)
             bannerAd.Destroy();
+        // Cleared so the next ShowBanner creates a new banner.
+        bannerAd = null;
     }
 
     public bool ShowInter()
@@ -109,8 +133,10 @@ public class AdManager : MonoBehaviour
 
     public void DestroyInter()
     {
-        // Throws if no interstitial has been created yet.
-        interAd.Destroy();
+        if(interAd != null)
+            interAd.Destroy();
+        // Cleared so the next request creates a new interstitial.
+        interAd = null;
     }
 
     public bool ShowVideo()
@@ -175,8 +201,9 @@ public class AdManager : MonoBehaviour
     {
         print("ISLAND: VIDEO AD FAILED TO LOAD: " + args.Message);
 
-        // A failed load retries at once, with no delay or limit.
-        RequestVideo();
+        // A failed load is retried after requestTimeout seconds (see Update), not at once.
+        videoRequested = true;
+        videoTimer = 0f;
     }
 
     private void VideoLoaded(object sender, EventArgs args)

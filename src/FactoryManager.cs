@@ -62,9 +62,8 @@ public class FactoryManager : MonoBehaviour
         {
             if(mountTypes.objects[i].name.ToLower() == type)
             {
-                // The position argument is not applied; the mount appears at this manager's
-                // position.
                 Mount mount = Instantiate(mountTypes.objects[i], transform).GetComponent<Mount>();
+                mount.transform.position = position;
                 return mount;
             }
         }

@@ -95,15 +95,15 @@ public class Mount : Creature {
     }
     public void MovePosition (Vector2 position) { rb.MovePosition(position); }
     /// <summary>
-    /// The vertical velocity is not zeroed before adding baseJumpPower, so a fall in progress
-    /// reduces the height of the jump.
+    /// A fall in progress is cancelled before adding baseJumpPower, so it does not reduce the
+    /// height of the jump.
     /// </summary>
     public virtual void Jump () {
         //Apply force
         if(!jumped) {
             Vector2 v = rb.velocity;
             v.Set(rb.velocity.x, Mathf.Max(rb.velocity.y, 0));
-            rb.velocity += Vector2.up * baseJumpPower;
+            rb.velocity = v + Vector2.up * baseJumpPower;
             SoundManager.instance.PlaySound(Player.instance.jumpSound, transform.position + Vector3.back * 5);
             jumped = true;
             jumpTimer = 0;

@@ -26,9 +26,9 @@ public class MovingPlatform : Platform
         {
             if(looping)
             {
-                // Once out of range, reverse only when already past the home point along a
-                // positive speed axis, so the next frame heads back.
-                movingBack = (speed.x > 0f && transform.position.x > originalPosition.x) || (speed.y > 0f && transform.position.y > originalPosition.y);
+                // Once out of range, reverse only when already past the home point in the
+                // direction of speed, so the next frame heads back.
+                movingBack = (speed.x * (transform.position.x - originalPosition.x) > 0f) || (speed.y * (transform.position.y - originalPosition.y) > 0f);
             }
             else
             {

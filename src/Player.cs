@@ -64,9 +64,8 @@ public class Player : Creature {
 
         //Death delay
         if(dying) {
-            // Uses unscaled time so the delay before the level stops still runs when timeScale is
-            // zero.
-            deathTimer += Time.unscaledDeltaTime;
+            // Counts physics steps, so the delay runs on game time whatever the frame rate.
+            deathTimer += Time.fixedDeltaTime;
             if(deathTimer >= deathDelay)
                 GameManager.instance.StopLevel();
             return;
@@ -117,7 +116,7 @@ public class Player : Creature {
             } else if(!jumped) {
                 Vector2 v = rb.velocity;
                 v.Set(rb.velocity.x, Mathf.Max(rb.velocity.y, 0));
-                rb.velocity += Vector2.up * baseJumpPower;
+                rb.velocity = v + Vector2.up * baseJumpPower;
                 SoundManager.instance.PlaySound(jumpSound, transform.position + Vector3.back * 5);
                 jumped = true;
                 jumpTimer = 0;

@@ -65,7 +65,14 @@ public class PlayerDataManager : MonoBehaviour
             Debug.Log("ISLAND: SAVE FILE FOUND, DESERIALIZING...");
             FileStream file = File.Open(path, FileMode.Open, FileAccess.Read);
             BinaryFormatter bf = new BinaryFormatter();
-            playerData = (PlayerData)bf.Deserialize(file);
+            try
+            {
+                playerData = (PlayerData)bf.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                // An unreadable save leaves playerData null, so RepairData starts new data.
+            }
             file.Close();
         }
 

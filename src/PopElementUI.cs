@@ -65,6 +65,8 @@ public class PopElementUI : MonoBehaviour {
 
     void OnEnable() {
         if(automatic) {
+            // A pop cut short by a disable is dropped, so a fresh one starts.
+            poppingOut = false;
             PopOut();
         }
     }
@@ -176,8 +178,9 @@ public class PopElementUI : MonoBehaviour {
         shrinkSpeed.x = (maxSize.x - originalSize.x) / (shrinkDuration);
         shrinkSpeed.y = (maxSize.y - originalSize.y) / (shrinkDuration);
 
-        // Starts the routine
+        // Starts the routine, replacing a pop in still running
         poppingOut = true;
+        poppingIn = false;
         timer = 0;
         // Begins from the small start size so the element visibly grows in.
         rt.sizeDelta = startSize;
@@ -206,8 +209,9 @@ public class PopElementUI : MonoBehaviour {
         shrinkSpeed.x = (maxSize.x - startSize.x) / (shrinkDuration);
         shrinkSpeed.y = (maxSize.y - startSize.y) / (shrinkDuration);
 
-        // Starts the routine
+        // Starts the routine, replacing a pop out still running
         poppingIn = true;
+        poppingOut = false;
         timer = 0;
         rt.sizeDelta = originalSize;
         

@@ -34,9 +34,8 @@ public class PopupRootUI : MonoBehaviour {
         for(int i = 0; i < popups.Count; i++) {
             if(popups[i].popupID == id) {
                 popups[i].gameObject.SetActive(true);
-                // Several popups can share an id; it is recorded once per call, but repeated calls
-                // add it again.
-                if(!wasInActive) {
+                // Several popups can share an id; it is recorded once, even over repeated calls.
+                if(!wasInActive && !isActive(id)) {
                     active.Add(id);
                     wasInActive = true;
                 }
@@ -52,8 +51,7 @@ public class PopupRootUI : MonoBehaviour {
             if(popups[i].popupID == id) {
                 popups[i].gameObject.SetActive(false);
                 if(!wasInActive) {
-                    // Only one entry is removed, so an id shown twice stays listed as active after
-                    // one hide.
+                    // ShowPopup lists an id once, so removing one entry clears it.
                     active.Remove(id);
                     wasInActive = true;
                 }

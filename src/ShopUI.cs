@@ -263,6 +263,8 @@ public class ShopUI : PopupUI {
             }
         } else { // For skin rewards
             for(int i = 0; i < manifests.Length; i++) {
+                // A manifest name with no asset left a null entry, which is skipped.
+                if(manifests[i] == null) { continue; }
                 for(int j = 0; j < manifests[i].items.Count; j++) {
                     if(manifests != null) {
                         if(manifests[i].items[j].GetName() == name) {
@@ -380,7 +382,7 @@ public class ShopUI : PopupUI {
     private void IncreaseCoinCount () {
         coinCount += 1;
         MainMenuManager.instance.coinText.text = coinCount.ToString();
-        SoundManager.instance.PlaySound("coin", Camera.main.transform.position, SoundManager.instance.GetUIVolume(), coinSoundCooldown);
+        SoundManager.instance.PlaySound(coinSound, Camera.main.transform.position, SoundManager.instance.GetUIVolume(), coinSoundCooldown);
         // Once the count reaches the saved total, the stats are refreshed from saved data.
         if(coinCount >= PlayerDataManager.instance.GetCoins()) {
             MainMenuManager.instance.UpdatePlayerStats();

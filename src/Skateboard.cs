@@ -21,10 +21,10 @@ public class Skateboard : Mount {
         base.CreatureUpdate();
 
         transform.rotation = GetRotation(movingLeft);
-        // movingLeft is cleared every frame, so the player must call GetRotation again each frame
-        // to keep braking.
-        movingLeft = false;
         Move();
+        // movingLeft is cleared every frame after Move, so the player must call GetRotation again
+        // each frame to keep braking.
+        movingLeft = false;
     }
 
     public override Quaternion GetRotation (bool left) {

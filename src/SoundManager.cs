@@ -61,6 +61,9 @@ public class SoundManager : MonoBehaviour
         {
             SetMusicVolume(1f);
         }
+
+        // A saved volume is applied to the music player too.
+        musicPlayer.volume = musicVolume * uiVolumeMult;
     }
 
     private void Start()

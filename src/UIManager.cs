@@ -338,7 +338,7 @@ public class UIManager : MonoBehaviour
         coinCount++;
         coinText.text = coinCount.ToString();
 
-        SoundManager.instance.PlaySound("coin", Camera.main.transform.position, SoundManager.instance.GetUIVolume(), coinSoundCooldown);
+        SoundManager.instance.PlaySound(coinSound, Camera.main.transform.position, SoundManager.instance.GetUIVolume(), coinSoundCooldown);
     }
 
     private void CreateCoinProjectile(RectTransform origin, int count = 1, bool randomized = false)

@@ -463,6 +463,7 @@ public class Jobs : GameTest
         StringWriter log = new StringWriter();
         System.Console.SetOut(log);
         Play(1);
+        AdManager.instance.DestroyInter();
         int Count(string s) => log.ToString().Split('\n').Count(l => l.StartsWith(s));
         Assert.Equal(1, Count("ADS: BANNER SHOWN"));
         Game.Tap("pause");

@@ -282,6 +282,7 @@ public class Rules : GameTest
         Assert.All(root.popups, p => Assert.False(p.gameObject.activeSelf));
         overlay.popupID = "overlay";
         root.ShowPopup("shop");
+        root.ShowPopup("shop");
         root.ShowPopup("settings");
         Assert.True(root.isActive("shop") && root.isActive("settings") && !root.isActive("overlay"));
         Assert.True(Shown("effects") && Shown("tab_player"));
@@ -289,15 +290,22 @@ public class Rules : GameTest
         Assert.False(root.isActive("settings"));
         Assert.False(Shown("effects"));
         Assert.True(Shown("tab_player"));
+        root.HidePopup("shop");
+        Assert.False(root.isActive("shop"));
     }
 
     [Fact]
-    public void Sound_FirstRunStoresFullVolumesMusicPlaysAtTheUiShareAndStopsAtZero()
+    public void Sound_FirstRunStoresFullVolumesMusicPlaysAtTheSavedVolumesUiShareAndStopsAtZero()
     {
         Menu();
         Assert.Equal(new[] { "effect_volume=1", "music_volume=1" }, File.ReadAllLines(Path.Combine(Dir, "playerprefs.txt")).OrderBy(l => l));
         AudioSource music = Camera.main.GetComponent<AudioSource>();
         Assert.Equal(0.4f, music.volume, 4);
+        SoundManager.instance.SetMusicVolume(0.5f);
+        Relaunch();
+        Menu();
+        music = Camera.main.GetComponent<AudioSource>();
+        Assert.Equal(0.2f, music.volume, 4);
         SoundManager.instance.SetMusicVolume(-2);
         Assert.Equal(0, SoundManager.instance.musicVolume);
         Assert.True(music.isPlaying);
@@ -372,8 +380,9 @@ public class Rules : GameTest
         Assert.Null(fm.SpawnMount("Skateboard", Vector2.zero));
         Assert.Null(fm.SpawnTrail("Dust"));
         Assert.Equal("dust", fm.SpawnTrail("dust").type);
-        Mount m = fm.SpawnMount("skateboard", Vector2.zero);
+        Mount m = fm.SpawnMount("skateboard", new Vector2(5, 6));
         Assert.IsType<Skateboard>(m);
+        Assert.Equal(new Vector2(5, 6), (Vector2)m.transform.position);
         Object.Destroy(m.gameObject);
         Game.Wait(1);
     }
