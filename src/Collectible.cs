@@ -7,11 +7,11 @@ public class Collectible : MonoBehaviour {
 	//Delegate- Check if player has eaten this collectible
 	public delegate void OnTouch(Collider2D col);
 	//Delegate function
-	private static OnTouch o = delegate {};
+	private static OnTouch emptyOnTouch = delegate {};
 	/// <summary>
 	/// Starts as an empty delegate so it can be invoked without a null check.
 	/// </summary>
-	public OnTouch onTouch = o;
+	public OnTouch onTouch = emptyOnTouch;
 	public int point = 1; //Worth how many points?
 
 	[Header("Sound")]

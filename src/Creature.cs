@@ -21,11 +21,11 @@ public class Creature : MonoBehaviour {
 	//Delegate- Check when this creature dies
 	public delegate void OnDeath();
 	//Delegate function
-	private static OnDeath q = delegate {};
+	private static OnDeath emptyOnDeath = delegate {};
 	/// <summary>
 	/// Starts as an empty delegate, so Die can invoke it without a null check.
 	/// </summary>
-	public OnDeath onDeath = q;
+	public OnDeath onDeath = emptyOnDeath;
 
 	[Header("Sound")]
 	public string dieSound = "enemy_die";
