@@ -45,9 +45,9 @@ public class ScoreManager : MonoBehaviour
         PlayerDataManager.instance.AddCoinsByScore(currentScore);
 
         // Apply coins earned by star,
-        int prevStar = GameManager.instance.GetStarCount(GameManager.instance.currentLevel, currentScore);
-        int currStar = GameManager.instance.GetStarCount(GameManager.instance.currentLevel);
-        int starDiff = Mathf.Max(prevStar - currStar, 0);
+        int earnedStars = GameManager.instance.GetStarCount(GameManager.instance.currentLevel, currentScore);
+        int recordStars = GameManager.instance.GetStarCount(GameManager.instance.currentLevel);
+        int starDiff = Mathf.Max(earnedStars - recordStars, 0);
         PlayerDataManager.instance.AddCoinsByStar(starDiff);
 
         // Apply record on player level records.
