@@ -65,9 +65,9 @@ public class GameManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        string levelName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        string sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
-        if (levelName == "game")
+        if (sceneName == "game")
         {
             if (isLoadingLevel)
             {
@@ -75,7 +75,7 @@ public class GameManager : MonoBehaviour
                 isLoadingLevel = false;
             }
         }
-        else if (levelName == "mainmenu")
+        else if (sceneName == "mainmenu")
         {
             if (currentLevel < 0 && PlayerDataManager.instance.HasPlayer())
                 currentLevel = PlayerDataManager.instance.GetCurrentLevel();

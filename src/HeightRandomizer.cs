@@ -29,11 +29,11 @@ public class HeightRandomizer : MonoBehaviour
         // The height offset is in world units, in [-range, range]; shifting the centre by half
         // keeps the bottom edge at baseY. With range 2 and offset 1, height grows by 1 and the
         // centre rises 0.5.
-        float height = Random.Range(-range, range);
-        Vector2 newSize = new Vector2(sr.size.x, baseHeight + height);
+        float heightOffset = Random.Range(-range, range);
+        Vector2 newSize = new Vector2(sr.size.x, baseHeight + heightOffset);
         sr.size = newSize;
 
-        transform.position = new Vector3(transform.position.x, baseY + height / 2f, transform.position.z);
+        transform.position = new Vector3(transform.position.x, baseY + heightOffset / 2f, transform.position.z);
 
         if(top != null)
             top.transform.localPosition = new Vector3(top.transform.localPosition.x, sr.size.y / 2f + top.size.y / 2f - offsetY, top.transform.localPosition.z);

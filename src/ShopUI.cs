@@ -88,14 +88,14 @@ public class ShopUI : PopupUI {
         // Generates as many items as necessary based on display count
         float itemSize = (shopItemPrefab.transform as RectTransform).rect.width;
         float mid = itemSize / 2;
-        float adjVec = itemGrid.rect.width / 2;
+        float halfGridWidth = itemGrid.rect.width / 2;
         shopItems = new ShopItemUI[displayCount];
         for(int i = 0; i < shopItems.Length; i ++) {
             var item = Instantiate(shopItemPrefab.gameObject, itemGrid);
             var component = item.GetComponent<ShopItemUI>();
             // Lays the slots out left to right, centred in the grid: item 200 wide, gap 10, grid
             // 840 gives x = -320, -110, 100, 310.
-            item.transform.localPosition = new Vector2(i * (itemSize + distanceBetweenItems) + mid - adjVec, 0);
+            item.transform.localPosition = new Vector2(i * (itemSize + distanceBetweenItems) + mid - halfGridWidth, 0);
             shopItems[i] = component;
         }
 
