@@ -20,8 +20,7 @@ public class ProjectileElementUI : MonoBehaviour {
 
     void Update() {
         if(moving) {
-            Vector3 newPos = Vector3.MoveTowards(transform.position, destination, speed * Time.unscaledDeltaTime);
-            transform.position = newPos;
+            transform.position = Vector3.MoveTowards(transform.position, destination, speed * Time.unscaledDeltaTime);
             if(Vector2.Distance(transform.position, destination) <= 0) {
                 // Fires only once, because the object is destroyed right after.
                 onArrival();

@@ -152,7 +152,7 @@ public class UIManager : MonoBehaviour
 
         if (!GameManager.instance.debugging)
         {
-            AdManager.instance.adWatched += new AdManager.AdWatched(AdWatched);
+            AdManager.instance.adWatched += AdWatched;
         }
     }
 
@@ -163,7 +163,7 @@ public class UIManager : MonoBehaviour
     private void OnDisable() {
         if (!GameManager.instance.debugging)
         {
-            AdManager.instance.adWatched -= new AdManager.AdWatched(AdWatched);
+            AdManager.instance.adWatched -= AdWatched;
         }
     }
 
