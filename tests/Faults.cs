@@ -1,4 +1,4 @@
-// The mended faults of issues 5 and 13 that no job test above already pins down (Job08 covers the
+// Mended faults that no job test already pins down (Job08 covers the
 // invincibility timer, Job23 the EventManager listeners); each fails on the first commit's code.
 using System.IO;
 using UnityEngine;
