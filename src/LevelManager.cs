@@ -138,7 +138,7 @@ public class LevelManager : MonoBehaviour
 
     public float GetProgress()
     {
-        return (float)currentCount / (float)totalCount;
+        return (float)currentCount / totalCount;
     }
 
     private int GetTotalCount()
